@@ -13,6 +13,14 @@ public class SpacialBody : MonoBehaviour
     LineRenderer influenceLine;
     bool display = true;
 
+    void Start()
+    {
+        influenceLine = gameObject.GetComponent<LineRenderer>();
+        if (influenceLine == null)
+        {
+            influenceLine = this.gameObject.AddComponent<LineRenderer>();
+        }
+    }
 
     public Vector2 InfluenceAcceleration(Vector2 pos)
     {
@@ -45,7 +53,6 @@ public class SpacialBody : MonoBehaviour
         if(display)
         {
             this.display = false;
-            // influenceLine is never assigned here, so a toggle needs it set elsewhere.
             this.influenceLine.enabled = false;
         }
         else

@@ -40,6 +40,17 @@ public class GameTests
     }
 
     [Fact]
+    public void InfluenceToggleHidesThenShowsTheBodysLine()
+    {
+        Load("Level1");
+        LineRenderer influence = Find("Body").GetComponent<LineRenderer>();
+        Host.Click("toggleInfluenceDraw");
+        Assert.False(influence.enabled);
+        Host.Click("toggleInfluenceDraw");
+        Assert.True(influence.enabled);
+    }
+
+    [Fact]
     public void MenuPlayOpensLevelSelectAndEscapeStepsBackThenQuits()
     {
         Load("Main");

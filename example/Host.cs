@@ -40,8 +40,9 @@ public static class Host
         Camera camera = Add<Camera>("Main Camera", typeof(CameraControls));
         camera.transform.position = new Vector3(0, 0, -10);
         camera.orthographicSize = 20;
-        Add<SpacialBody>("Body", typeof(Collider2D)).mass = 1000;
-        GameObject.Find("Body").GetComponent<Collider2D>().radius = 1;
+        SpacialBody body = Add<SpacialBody>("Body", typeof(Collider2D));
+        body.mass = 1000;
+        body.GetComponent<Collider2D>().radius = 1;
         Rocket rocket = Add<Rocket>("Rocket", typeof(SpriteRenderer), typeof(AudioSource), typeof(Collider2D));
         rocket.transform.position = new Vector3(5, 0, 0);
         rocket.GetComponent<Collider2D>().radius = 0.3f;
@@ -112,7 +113,7 @@ public static class Host
     // As a Unity button does: a public method of a behaviour in the scene, with its argument.
     public static bool Click(string method, params object[] args)
     {
-        foreach (MonoBehaviour behaviour in Engine.objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<MonoBehaviour>()))
+        foreach (MonoBehaviour behaviour in Engine.Behaviours())
         {
             MethodInfo target = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             if (target != null && target.GetParameters().Length == args.Length)

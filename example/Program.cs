@@ -13,8 +13,8 @@ public static class Program
     {
         Host.RegisterScenes();
         SceneManager.LoadScene("Main");
-        Engine.Frame();
-        Engine.Frame();
+        // The frame that loads Main, then the one in which it starts.
+        Host.Hold(1);
         Console.WriteLine(Help);
         Show();
         string line;

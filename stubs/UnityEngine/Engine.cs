@@ -61,7 +61,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        static List<MonoBehaviour> Behaviours(GameObject only = null) =>
+        public static List<MonoBehaviour> Behaviours(GameObject only = null) =>
             objects.Where(o => o.activeSelf && (only == null || o == only)).SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
 
         static void SendAll(string message, GameObject only = null, params object[] args) =>

@@ -61,11 +61,10 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        public static List<MonoBehaviour> Behaviours(GameObject only = null) =>
-            objects.Where(o => o.activeSelf && (only == null || o == only)).SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
+        public static List<MonoBehaviour> Behaviours() =>
+            objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
 
-        static void SendAll(string message, GameObject only = null, params object[] args) =>
-            Behaviours(only).ForEach(behaviour => Send(behaviour, message, args));
+        static void SendAll(string message) => Behaviours().ForEach(behaviour => Send(behaviour, message));
 
         // Messages go by name, public or not, and only to behaviours of active objects.
         internal static void Send(Component target, string message, params object[] args)
@@ -91,12 +90,15 @@ namespace UnityEngine
                     if (((Vector2)a.transform.position - (Vector2)b.transform.position).magnitude < a.radius + b.radius
                         && touching.Add((a, b)) && !before.Contains((a, b)))
                     {
-                        SendAll("OnTriggerEnter2D", a.gameObject, b);
-                        SendAll("OnTriggerEnter2D", b.gameObject, a);
+                        TriggerEnter(a, b);
+                        TriggerEnter(b, a);
                     }
                 }
             }
         }
+
+        static void TriggerEnter(Collider2D self, Collider2D other) =>
+            Array.ForEach(self.gameObject.GetComponents<MonoBehaviour>(), behaviour => Send(behaviour, "OnTriggerEnter2D", other));
     }
 
     public static class Time

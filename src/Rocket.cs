@@ -16,6 +16,7 @@ public class Rocket : MonoBehaviour
     LineRenderer lineRenderer;
     public OrbitalParameters orbitParams;
     AudioSource thrustSource;
+    bool thrusting; // Space was held at the last physics step
     float angle;
 
     // Time Manipulation Stuff
@@ -44,6 +45,7 @@ public class Rocket : MonoBehaviour
         // The sprite points along angle + 90, and thrust is the negated (cos, sin) of angle, so at
         // -90 thrust points toward +y.
         transform.rotation = Quaternion.AngleAxis(angle + 90, Vector3.forward);
+        thrust = new Vector2(Mathf.Cos(Mathf.Deg2Rad * angle), Mathf.Sin(Mathf.Deg2Rad * angle)) * -1f;
         lineRenderer = gameObject.GetComponent<LineRenderer>();
         if (lineRenderer == null)
         {
@@ -98,8 +100,7 @@ public class Rocket : MonoBehaviour
     {
         if (Input.GetKey(KeyCode.A))
         {
-            // Turns at 100 degrees per simulated second. Thrust changes only while A or D is held,
-            // so it stays zero until the first rotation.
+            // Turns at 100 degrees per simulated second, and thrust follows the new angle.
             angle += 100f * Time.fixedDeltaTime;
             angle %= 360;
             transform.rotation = Quaternion.AngleAxis(angle + 90, Vector3.forward);
@@ -117,7 +118,7 @@ public class Rocket : MonoBehaviour
         }
         Vector2 acceleration = new Vector2(0,0);
         acceleration += orbitedBody.InfluenceAcceleration(this.transform.position);
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (Input.GetKey(KeyCode.Space) && !thrusting)
         {
             // PlayThrustSound
             thrustSource.Play();
@@ -129,7 +130,7 @@ public class Rocket : MonoBehaviour
             // 0.5 and 1 gives 1.0.
             acceleration += thrust * Constants.THRUST_POWER * ((thrustPower / 2f) + 0.5f);
         }
-        if (Input.GetKeyUp(KeyCode.Space))
+        if (!Input.GetKey(KeyCode.Space) && thrusting)
         {
             thrustSource.Stop();
             gameObject.GetComponent<SpriteRenderer>().sprite = rocketInactive;
@@ -141,7 +142,7 @@ public class Rocket : MonoBehaviour
 
         // Recomputes the prediction at most about every 16 ms while thrusting, plus once on
         // release. Coasting keeps the previous ellipse.
-        if (((Input.GetKey(KeyCode.Space) && Time.time > lastUpdate + 0.016) || Input.GetKeyUp(KeyCode.Space)))
+        if (((Input.GetKey(KeyCode.Space) && Time.time > lastUpdate + 0.016) || (!Input.GetKey(KeyCode.Space) && thrusting)))
         {
             lastUpdate = Time.time;
             orbitParams = calculateOrbitalParameters(orbitedBody);
@@ -149,6 +150,7 @@ public class Rocket : MonoBehaviour
             apoapsisMarker.transform.position = orbitParams.Apoapsis;
             periapsisMarker.transform.position = orbitParams.Periapsis;
         }
+        thrusting = Input.GetKey(KeyCode.Space);
     }
 
     /// <summary>
@@ -217,7 +219,7 @@ public class Rocket : MonoBehaviour
         }
 
         // Calculating Ellipse Center 
-        parameters.Center = (orbitParams.Eccentricity * (-1)).normalized * orbitParams.linearEccentricity;
+        parameters.Center = (parameters.Eccentricity * (-1)).normalized * parameters.linearEccentricity;
 
         // Calculating Foci
         parameters.foci1 = body.transform.position;

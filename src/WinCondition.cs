@@ -80,14 +80,14 @@ public class WinCondition : MonoBehaviour
     {
         // The condition must hold twice, once now and again secondsToValidate later, before the
         // win screen loads.
+        bool wasMet = conditionMet;
         if(!conditionMet)
         {
             setConditions();   
         }
-        if(conditionMet)
+        if(conditionMet && !wasMet)
         {
-            // While conditionMet stays true this runs every frame, so it starts a new coroutine
-            // and a new delayed check each frame until the final check resets or completes it.
+            // Starts one countdown and one delayed check each time the condition starts to hold.
             StartCoroutine(Countdown());
             Invoke("setConditionsFinal", secondsToValidate);
         }

@@ -209,19 +209,26 @@ public class GameTests
     [Fact]
     public void CircularLessThanGoalNeedsTheApoapsisInsideAtBothChecks()
     {
-        void LoadLessThanCircle()
+        WinCondition LoadLessThanCircle()
         {
             Load("Level1");
             WinCondition goal = Find("WinCondition").GetComponent<WinCondition>();
             goal.moreThan = false;
             goal.lessThan = true;
             goal.objectiveOrbitParams.SemiMajorAxis = goal.objectiveOrbitParams.SemiMinorAxis = 6;
+            return goal;
         }
-        LoadLessThanCircle();
+        WinCondition goal = LoadLessThanCircle();
         Host.Hold(1, KeyCode.A);
         Host.Hold(200, KeyCode.Space);
-        Host.Hold(300);
+        Host.Hold(100);
         Assert.Equal("Level1", Scene);
+        // Met again after the failed recheck: the win still takes the full time from now.
+        goal.objectiveOrbitParams.SemiMajorAxis = goal.objectiveOrbitParams.SemiMinorAxis = 100;
+        Host.Hold(200);
+        Assert.Equal("Level1", Scene);
+        Host.Hold(60);
+        Assert.Equal("Win", Scene);
         LoadLessThanCircle();
         Host.Hold(260);
         Assert.Equal("Win", Scene);

@@ -202,7 +202,7 @@ public class Rocket : MonoBehaviour
         parameters.linearEccentricity = parameters.SemiMajorAxis * parameters.Eccentricity.magnitude;
         // The periapsis distance is a − c, and the apoapsis distance is 2a minus that, which is a
         // + c.
-        float b = (parameters.SemiMajorAxis - parameters.linearEccentricity);
+        float periapsisDistance = parameters.SemiMajorAxis - parameters.linearEccentricity;
         parameters.SemiMinorAxis = parameters.SemiMajorAxis * Mathf.Sqrt(1 - parameters.Eccentricity.sqrMagnitude);
        
         // Calculating Apoapsis and Periapsis
@@ -214,8 +214,8 @@ public class Rocket : MonoBehaviour
             parameters.Periapsis = new Vector2(-parameters.SemiMajorAxis, 0);
         }
         else {
-            parameters.Periapsis = parameters.Eccentricity.normalized * b;
-            parameters.Apoapsis = -1 * parameters.Eccentricity.normalized * (2 * parameters.SemiMajorAxis - b);
+            parameters.Periapsis = parameters.Eccentricity.normalized * periapsisDistance;
+            parameters.Apoapsis = -1 * parameters.Eccentricity.normalized * (2 * parameters.SemiMajorAxis - periapsisDistance);
         }
 
         // Calculating Ellipse Center 

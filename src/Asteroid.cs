@@ -11,9 +11,9 @@ public class Asteroid : MonoBehaviour
         // Launch velocity is circular speed for this radius, along the perpendicular of the
         // position; the 0.1 offset keeps the vector nonzero when the asteroid starts at the
         // origin.
-        Vector2 distanceDirection = new Vector2(-this.transform.position.y + 0.1f, this.transform.position.x).normalized *
+        Vector2 startVelocity = new Vector2(-this.transform.position.y + 0.1f, this.transform.position.x).normalized *
             orbitedBody.orbitalVelocity(transform.position);
-        velocity += distanceDirection;
+        velocity += startVelocity;
     }
 
     private void FixedUpdate()

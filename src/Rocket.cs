@@ -53,9 +53,9 @@ public class Rocket : MonoBehaviour
         }
         thrustSource = this.gameObject.GetComponent<AudioSource>();
         orbitedBody = GameObject.Find("Body").GetComponent<SpacialBody>();
-        Vector2 distanceDirection = new Vector2(-this.transform.position.y + 0.1f, this.transform.position.x).normalized * 
+        Vector2 startVelocity = new Vector2(-this.transform.position.y + 0.1f, this.transform.position.x).normalized * 
             orbitedBody.orbitalVelocity(transform.position);
-        velocity += distanceDirection;
+        velocity += startVelocity;
         // This call also fills orbitParams, so it has to run before the markers read Apoapsis and
         // Periapsis.
         calculateFuturePositions(orbitedBody);

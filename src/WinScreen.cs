@@ -9,41 +9,41 @@ public class WinScreen : MonoBehaviour
     /// </summary>
     public void LoadNextLevel()
     {
-        int sceneIndex = 0;
+        int nextLevel = 0;
         switch(PlayerPrefs.GetString("LastScene"))
         {
             case "Level1":
-                sceneIndex = 2;
+                nextLevel = 2;
                 break;
             case "Level2":
-                sceneIndex = 3;
+                nextLevel = 3;
                 break;
             case "Level3":
-                sceneIndex = 4;
+                nextLevel = 4;
                 break;
             case "Level4":
-                sceneIndex = 5;
+                nextLevel = 5;
                 break;
             case "Level5":
-                sceneIndex = 6;
+                nextLevel = 6;
                 break;
             case "Level6":
-                sceneIndex = 7;
+                nextLevel = 7;
                 break;
             case "Level7":
-                sceneIndex = 8;
+                nextLevel = 8;
                 break;
             case "Level8":
-                sceneIndex = 9;
+                nextLevel = 9;
                 break;
             case "Level9":
-                sceneIndex = 10;
+                nextLevel = 10;
                 break;
             default:
                 SceneManager.LoadScene("Main");
                 return;
         }
-        SceneManager.LoadScene("Level" + sceneIndex);
+        SceneManager.LoadScene("Level" + nextLevel);
     }
 
     public void RestartLastLevel()

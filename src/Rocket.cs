@@ -253,7 +253,7 @@ public class Rocket : MonoBehaviour
             float semiMinorAxis = orbitParams.SemiMinorAxis;
             float ellipseCenterX = orbitParams.Center.x;
             float ellipseCenterY = orbitParams.Center.y;
-            float angle = orbitParams.Angle % 360;
+            float ellipseAngle = orbitParams.Angle % 360;
 
             // Generate points along the ellipse
             int numPoints = 1000;
@@ -261,7 +261,7 @@ public class Rocket : MonoBehaviour
             Vector3[] points = new Vector3[numPoints + 1]; // +1 to close the loop
 
             // Define rotation quaternion
-            Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.forward);
+            Quaternion rotation = Quaternion.AngleAxis(ellipseAngle, Vector3.forward);
 
             // Define translation vector
             Vector3 translation = new Vector3(ellipseCenterX, ellipseCenterY, 0);
